@@ -53,7 +53,7 @@ namespace KNmLiespService
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            lock (providers) { Rows(ProviderName); }
+            CheckLogin();
             return string.Join(",", Data);
         }
 
