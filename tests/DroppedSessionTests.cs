@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using KNmLiespService;
 using Xunit;
 
 namespace KNmLiespBD.Tests
@@ -13,7 +14,7 @@ namespace KNmLiespBD.Tests
     public class DroppedSessionTests : IDisposable
     {
         const string Port = "8831";
-        ServiceHost host = KNmLiespTests.Open(Port);
+        ServiceHost host = Program.Open(Port);
         object ownerData = null;
 
         public void Dispose()
@@ -24,7 +25,7 @@ namespace KNmLiespBD.Tests
         void Drop()
         {
             host.Abort();
-            host = KNmLiespTests.Open(Port);
+            host = Program.Open(Port);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KNmLiespBD;
-using KNmLiespBD.ServiceReference;
 using KNmLiespService;
 using Xunit;
 
@@ -14,15 +13,7 @@ namespace KNmLiespBD.Tests
     public class KNmLiespTests : IDisposable
     {
         public const string Port = "8830";
-        readonly ServiceHost host = Open(Port);
-
-        public static ServiceHost Open(string port)
-        {
-            var host = new ServiceHost(typeof(KNmLiespWCF));
-            host.AddServiceEndpoint(typeof(IKNmLiespWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/KNmLiespWCF");
-            host.Open();
-            return host;
-        }
+        readonly ServiceHost host = Program.Open(Port);
 
         public void Dispose()
         {
