@@ -86,15 +86,20 @@ namespace KNmLiespBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (null != com)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKNmLiespWCF>(valueA, valueB).Channel;
         }
         #endregion
 
         #region Métodos sustituidos de la clase Appserver (clase nativa de la libreria MIDAS)
         /// <summary>
-        /// Passes the client's change set to the service. A connection error or timeout rebuilds
-        /// the session and retries once. An exception in the retry leaves this method without the
-        /// COMException wrapping, because sibling catch clauses do not handle it.
+        /// Passes the client's change set to the service. A connection error rebuilds the session
+        /// and retries once. An exception in the retry leaves this method without the COMException
+        /// wrapping, because sibling catch clauses do not handle it. A timeout rebuilds the session
+        /// but does not resend, since the server may already have applied the changes.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -131,19 +136,10 @@ namespace KNmLiespBD
                     return tmp2;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException err)
             {
                 InicializaServer();
-                object tmp3;
-                tmp3 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (tmp3 == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return tmp3;
-                }
+                throw new COMException(err.GetType().FullName + Message);
             }
             catch (Exception err)
             {
@@ -580,9 +576,9 @@ namespace KNmLiespBD
         }
 
         /// <summary>
-        /// The only custom method that reconnects. A connection error or timeout logs in again and
-        /// runs the SQL a second time, so a statement that reached the server before the failure
-        /// may execute twice.
+        /// The only custom method that reconnects. A connection error logs in again and runs the SQL
+        /// a second time. A timeout logs in again but does not resend, since the statement may
+        /// already have run on the server.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -609,14 +605,10 @@ namespace KNmLiespBD
                 pDataOUT = tmp5;
                 return tmp6;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] tmp7 = (object[])pDataIN;
-                object[] tmp8;
-                int tmp9 = com.EjecutarSQL(tmp7, out tmp8, out pStError);
-                pDataOUT = tmp8;
-                return tmp9;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

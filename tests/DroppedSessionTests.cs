@@ -29,17 +29,29 @@ namespace KNmLiespBD.Tests
         }
 
         [Fact]
-        public void GetRecordsApplyUpdatesAndEjecutarSQL_LogInAgainAndAnswer()
+        public void GetRecords_LogsInAgainAndAnswers()
         {
             var liesp = KNmLiespTests.LoggedIn(Port);
             int count;
-            object param = DBNull.Value, dataOut;
-            string error;
-            Drop();
-            Assert.Equal(DBNull.Value, liesp.AS_ApplyUpdates("RECONEXION", "fila", 0, out count, ref ownerData));
+            object param = DBNull.Value;
+            liesp.AS_ApplyUpdates("RECONEXION", "fila", 0, out count, ref ownerData);
             Drop();
             Assert.Equal("fila", liesp.AS_GetRecords("RECONEXION", -1, out count, 0, null, ref param, ref ownerData));
+        }
+
+        [Fact]
+        public void ApplyUpdatesAndEjecutarSQL_LogInAgainButDoNotResendAfterATimeout()
+        {
+            var liesp = KNmLiespTests.LoggedIn(Port);
+            int count;
+            object dataOut;
+            string error;
             Drop();
+            var e = Assert.Throws<COMException>(() => liesp.AS_ApplyUpdates("REENVIO", "fila", 0, out count, ref ownerData));
+            Assert.StartsWith("System.TimeoutException", e.Message);
+            Assert.Equal(0, liesp.AS_GetParams("REENVIO", ref ownerData));
+            Drop();
+            Assert.Throws<COMException>(() => liesp.EjecutarSQL(new object[] { "UPDATE t" }, out dataOut, out error));
             Assert.Equal(1, liesp.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         }
 
