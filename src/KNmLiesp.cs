@@ -229,7 +229,7 @@ namespace KNmLiespBD
             {
                 // Only a connection error is retried here. A timeout is reported with the
                 // inactivity message and no reconnect.
-                return com.AS_DataRequest(ProviderName, (object[])tmp);
+                return com.AS_DataRequest(ProviderName, tmp);
             }
             catch (FaultException err)
             {
@@ -238,7 +238,7 @@ namespace KNmLiespBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, (object[])tmp);
+                return com.AS_DataRequest(ProviderName, tmp);
             }
             catch (TimeoutException err)
             {
