@@ -105,17 +105,16 @@ namespace KNmLiespBD
         {
             try
             {
-                object tmp;
-                tmp = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result goes back as DBNull so the COM caller receives a Null variant
                 // rather than an empty reference.
-                if (tmp == null)
+                if (result == null)
                 {
                     return System.DBNull.Value;
                 }
                 else
                 {
-                    return tmp;
+                    return result;
                 }
             }
             catch (FaultException err)
@@ -125,15 +124,14 @@ namespace KNmLiespBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object tmp2;
-                tmp2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (tmp2 == null)
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return System.DBNull.Value;
                 }
                 else
                 {
-                    return tmp2;
+                    return result;
                 }
             }
             catch (TimeoutException err)
@@ -176,12 +174,11 @@ namespace KNmLiespBD
 
             try
             {
-                object tmp2;
-                tmp2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref tmp, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref tmp, ref OwnerData);
                 // Params the service hands back are not returned to the caller. The caller always
                 // sees "".
                 Params = "";
-                return tmp2;
+                return result;
             }
             catch (FaultException err)
             {
@@ -190,18 +187,16 @@ namespace KNmLiespBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object tmp3;
-                tmp3 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref tmp, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref tmp, ref OwnerData);
                 Params = "";
-                return tmp3;
+                return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object tmp4;
-                tmp4 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref tmp, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref tmp, ref OwnerData);
                 Params = "";
-                return tmp4;
+                return result;
             }
             catch (Exception err)
             {
@@ -368,11 +363,10 @@ namespace KNmLiespBD
             try
             {
                 g_data_in = p_data_in;
-                object[] tmp1 = (object[])p_data_in;
-                object[] tmp2;
-                int tmp3 = com.ProgramLogin(tmp1, out tmp2, out p_txtError);
-                p_data_out = tmp2;
-                return tmp3;
+                object[] dataOut;
+                int result = com.ProgramLogin((object[])p_data_in, out dataOut, out p_txtError);
+                p_data_out = dataOut;
+                return result;
             }
             catch (FaultException ex)
             {
@@ -415,10 +409,10 @@ namespace KNmLiespBD
 
             try
             {
-                object[] tmp2;
-                int tmp3 = com.Generic(tmp, out tmp2);
-                pDataOUT = tmp2;
-                return tmp3;
+                object[] dataOut;
+                int result = com.Generic(tmp, out dataOut);
+                pDataOUT = dataOut;
+                return result;
             }
             catch (FaultException ex)
             {
@@ -498,10 +492,9 @@ namespace KNmLiespBD
         {
             try
             {
-                object[] tmp = (object[])pArrPrograma;
-                object[] tmp2;
-                com.BuscarPathProgramaArreglo(tmp, pStParams, pStTipUsua, pStCodUsua, out tmp2);
-                pDataOUT = tmp2;
+                object[] dataOut;
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out dataOut);
+                pDataOUT = dataOut;
             }
             catch (FaultException ex)
             {
@@ -528,9 +521,7 @@ namespace KNmLiespBD
         {
             try
             {
-                object[] tmp = (object[])pDataIN;
-                int tmp2 = com.GenerarRMT(tmp);
-                return tmp2;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -554,8 +545,7 @@ namespace KNmLiespBD
         {
             try
             {
-                object[] tmp = (object[])pDataIN;
-                com.AsignaEmpresa(tmp);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -584,11 +574,10 @@ namespace KNmLiespBD
         {
             try
             {
-                object[] tmp1 = (object[])pDataIN;
-                object[] tmp2;
-                int tmp3 = com.EjecutarSQL(tmp1, out tmp2, out pStError);
-                pDataOUT = tmp2;
-                return tmp3;
+                object[] dataOut;
+                int result = com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                pDataOUT = dataOut;
+                return result;
             }
             catch (FaultException ex)
             {
@@ -597,13 +586,10 @@ namespace KNmLiespBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                // The cast is repeated because the first attempt's local does not exist inside the
-                // catch clause.
-                object[] tmp4 = (object[])pDataIN;
-                object[] tmp5;
-                int tmp6 = com.EjecutarSQL(tmp4, out tmp5, out pStError);
-                pDataOUT = tmp5;
-                return tmp6;
+                object[] dataOut;
+                int result = com.EjecutarSQL((object[])pDataIN, out dataOut, out pStError);
+                pDataOUT = dataOut;
+                return result;
             }
             catch (TimeoutException ex)
             {
